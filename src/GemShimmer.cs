@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows or hides all three shimmer sprites together with their animation.
+/// </summary>
+public class GemShimmer : MonoBehaviour
+{
+	public tk2dSprite shimmer0;
+	public tk2dSprite shimmer1;
+	public tk2dSprite shimmer2;
+    public Animator animator;
+	
+    void Start()
+    {
+        // Shimmer starts hidden until SetActive(true) is called.
+        SetActive(false);
+    }
+
+	public void SetActive(bool a)
+	{
+        shimmer0.GetComponent<Renderer>().enabled = a;
+        shimmer1.GetComponent<Renderer>().enabled = a;
+        shimmer2.GetComponent<Renderer>().enabled = a;
+
+        if (a)
+        {
+            animator.enabled = true;
+        }
+        else
+        {
+			animator.enabled = false;
+		}
+	}
+
+	void Disable()
+	{
+		SetActive(false);
+	}
+}
