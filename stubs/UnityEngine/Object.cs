@@ -59,7 +59,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || !Serializable(f.FieldType)) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !Serializable(f.FieldType)) continue;
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
                     f.SetValue(to, CloneValue(f.GetValue(from), map));
                 }
@@ -91,7 +91,8 @@ namespace UnityEngine
                 foreach (object e in list) copy.Add(CloneValue(e, map));
                 return copy;
             }
-            object plain = RuntimeHelpers.GetUninitializedObject(v.GetType());
+            Type type = v.GetType();
+            object plain = type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : RuntimeHelpers.GetUninitializedObject(type);
             CopySerializedFields(v, plain, map);
             return plain;
         }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BattleComponent : MonoBehaviour
+{
+	public Battle m_battle;
+}

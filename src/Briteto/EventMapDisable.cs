@@ -1,0 +1,7 @@
+namespace Briteto
+{
+	public class EventMapDisable : BaseEvent
+	{
+		public EventMapDisable() : base(eEvent.MapDisable) {}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Briteto
+{
+	public class EventMapEnable : BaseEvent
+	{
+		public EventMapEnable() : base(eEvent.MapEnable) {}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Briteto
+{
+	public class EventTutorialHide : BaseEvent
+	{
+		public EventTutorialHide() : base(eEvent.TutorialHide) {}
+	}
+}

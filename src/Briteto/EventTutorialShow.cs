@@ -1,0 +1,7 @@
+namespace Briteto
+{
+	public class EventTutorialShow : BaseEvent
+	{
+		public EventTutorialShow() : base(eEvent.TutorialShow) {}
+	}
+}

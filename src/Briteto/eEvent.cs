@@ -1,0 +1,32 @@
+namespace Briteto
+{
+	public enum eEvent
+	{
+		Audio,
+		BattleUIHide,
+		CashShop,
+		ClosePopups,
+		FragmentPopUpMenu,
+		GamePaused,
+		GameState,
+		GameUnPaused,
+		HeroSelect,
+		ImpulseAdPopup,
+		ImpulseAdPopupClosed,
+		InspectBattle,
+		MapDisable,
+		MapEnable,
+		OptionsScreen,
+		ReviveFriend,
+		ReviveHero,
+		SpellPopupMenu,
+		TutorialHide,
+		TutorialShow,
+		UnlockBattles,
+		ShowTooltip,
+		PurchasePopup,
+		MedallionAdd,
+		GoldAdd,
+		MapMove
+	}
+}

@@ -1,0 +1,11 @@
+namespace Briteto
+{
+	public enum uiEventAction
+	{
+		Opened,
+		Closed,
+		Accepted,
+		Requested,
+		Revived
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PlayerInfo
+{
+	// The currency display
+	public GameObject m_medallionParent;
+}
