@@ -59,14 +59,27 @@ public class MapScene
         typeof(ScreenManager).GetField("inputBlocker", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
             .SetValue(scene.Screens, Child(root, "InputBlocker"));
         scene.Pool = Add<PoolManager>(root, "PoolManager");
-        scene.Pool.m_prefabs = new[]
+        Transform prefabs = scene.Prefabs.transform;
+        List<GameObject> pooled = new List<GameObject>
         {
-            NodePrefab<MapNode>(scene.Prefabs.transform, "MapNode_TrollCamp"),
-            NodePrefab<MapNode_HumanCamp>(scene.Prefabs.transform, "MapNode_HumanCamp"),
-            NodePrefab<MapNode_Gate>(scene.Prefabs.transform, "MapNode_Gate"),
-            NodePrefab<MapNode>(scene.Prefabs.transform, "MapNode_Prison"),
-            Child(scene.Prefabs.transform, "Effect_GodRaysCombined"),
+            NodePrefab<MapNode>(prefabs, "MapNode_TrollCamp"),
+            NodePrefab<MapNode_HumanCamp>(prefabs, "MapNode_HumanCamp"),
+            NodePrefab<MapNode_Gate>(prefabs, "MapNode_Gate"),
+            NodePrefab<MapNode>(prefabs, "MapNode_Prison"),
+            Child(prefabs, "Effect_GodRaysCombined"),
+            Add<ChatBubble>(prefabs, "ChatBubbleMap").gameObject,
+            Add<PoolObject>(prefabs, "Coin_Medallion").gameObject,
+            Add<PoolObject>(prefabs, "Coin_Gold").gameObject,
         };
+        foreach (UnitClass hero in uiBattleButton.m_heroClasses)
+        {
+            Skeleton model = Add<Skeleton>(prefabs, "Unit_" + hero);
+            model.gameObject.AddComponent<BoxCollider>();
+            model.m_chatPivot = Child(model.transform, "ChatPivot").transform;
+            model.m_sprites = new[] { Add<SpriteRenderer>(model.transform, "Body") };
+            pooled.Add(model.gameObject);
+        }
+        scene.Pool.m_prefabs = pooled.ToArray();
         scene.MapCamera = Child(root, "tk2dMapCamera");
         scene.MapCamera.AddComponent<Camera>();
 

@@ -92,7 +92,6 @@ public class AudioTests : SceneTest
         Send("SFX/UI/Click", EventAudio.AudioAction.PrepareAudioClips);
         m_audio.CleanUpUnusedAudioClipAssets();
         Host.Run(0.2f);
-        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]

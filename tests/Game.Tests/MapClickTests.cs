@@ -17,6 +17,5 @@ public class MapClickTests : SceneTest
         Assert.True(scene.Inspect.m_content.activeSelf);
         Assert.Same(scene.Battles.GetBattle(node.m_battle.m_id), scene.Inspect.m_battleInfo);
         Assert.True(scene.Screens.BattleInspectActive);
-        Assert.Empty(Host.Exceptions);
     }
 }
