@@ -195,9 +195,8 @@ namespace Briteto
 						fadeSprites[i].color = new Color(tempColor.r, tempColor.g, tempColor.b, lerpValue);
 					}
 					
-					// Only lerpValue reaching 1 ends the loop, and a fade-out's value falls from 1
-					// toward 0, so it keeps going below 0.
-					if (lerpValue >= 1.0f) 
+					// A fade-in ends when lerpValue reaches 1, a fade-out when it falls to 0.
+					if (fadeOut ? lerpValue <= 0.0f : lerpValue >= 1.0f) 
 					{
 						fading = false;
 					}
