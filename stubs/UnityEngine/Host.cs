@@ -80,6 +80,7 @@ namespace UnityEngine
             Screen.Reset();
             Debug.Reset();
             PlayerPrefs.Reset();
+            Application.isEditor = false;
             if (SceneReset != null) SceneReset();
         }
 
