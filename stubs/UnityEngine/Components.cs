@@ -24,12 +24,9 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public byte[] bytes { get; private set; }
-
-        /// <summary>Keeps the bytes; a PNG gives its size from its header.</summary>
+        /// <summary>A PNG gives the texture its size from its header; the pixels are not kept.</summary>
         public bool LoadImage(byte[] data)
         {
-            bytes = data;
             if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
             width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
             height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
@@ -45,14 +42,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
-        public Material() { }
-        public Material(Material source)
-        {
-            shader = source.shader;
-            color = source.color;
-            mainTexture = source.mainTexture;
-            foreach (KeyValuePair<string, float> f in source.m_floats) m_floats[f.Key] = f.Value;
-        }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
@@ -63,19 +52,14 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField] bool m_enabled = true;
-        [SerializeField] Material m_sharedMaterial;
         Material m_material;
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
         /// <summary>Seen by a camera: here, enabled on an active object.</summary>
         public bool isVisible { get { return m_enabled && gameObject.activeInHierarchy; } }
         public int sortingLayerID { get; set; }
         public int sortingOrder { get; set; }
-        public Material sharedMaterial { get { return m_sharedMaterial; } set { m_sharedMaterial = value; } }
-        /// <summary>The renderer's own copy of its shared material, made on first use.</summary>
-        public Material material
-        {
-            get { return m_material ?? (m_material = m_sharedMaterial != null ? new Material(m_sharedMaterial) : new Material()); }
-        }
+        /// <summary>The renderer's own material, made on first use.</summary>
+        public Material material { get { return m_material ?? (m_material = new Material()); } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -155,7 +139,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool loop;
         public bool mute;
         public float time;
         public bool isPlaying { get; private set; }
@@ -170,9 +153,7 @@ namespace UnityEngine
         {
             if (!isPlaying || clip == null) return;
             time += deltaTime * Math.Abs(pitch);
-            if (time < clip.length) return;
-            if (loop) time %= Math.Max(clip.length, 0.001f);
-            else Stop();
+            if (time >= clip.length) Stop();
         }
     }
 }

@@ -21,8 +21,6 @@ namespace UnityEngine
             get { return m_activeSelf && !m_destroyed && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy); }
         }
 
-        public GameObject() : this("New Game Object") { }
-
         /// <summary>A Transform subclass among the types (RectTransform) becomes the object's transform.</summary>
         public GameObject(string name, params Type[] components)
         {

@@ -43,14 +43,9 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object
         {
             if (original is GameObject go) return (T)(Object)go.Clone();
-            if (original is Component c)
-            {
-                GameObject clone = c.gameObject.Clone();
-                return (T)(Object)clone.m_components[c.gameObject.m_components.IndexOf(c)];
-            }
-            T copy = (T)Activator.CreateInstance(original.GetType());
-            CopySerializedFields(original, copy, new Dictionary<Object, Object>());
-            return copy;
+            Component c = (Component)(Object)original;
+            GameObject clone = c.gameObject.Clone();
+            return (T)(Object)clone.m_components[c.gameObject.m_components.IndexOf(c)];
         }
 
         internal static void CopySerializedFields(object from, object to, Dictionary<Object, Object> map)

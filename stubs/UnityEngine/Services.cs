@@ -34,9 +34,7 @@ namespace UnityEngine
         static int s_downFrame = -1;
         static Touch s_touch;
         public static Vector3 mousePosition { get; private set; }
-        public static int touchCount { get; private set; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_down && Time.frameCount == s_downFrame; }
-        public static bool GetMouseButton(int button) { return button == 0 && s_down; }
         public static Touch GetTouch(int index) { return s_touch; }
 
         /// <summary>Host: the pointer's screen position and whether it is pressed; a press counts as down on the next frame.</summary>
@@ -47,14 +45,10 @@ namespace UnityEngine
             s_down = down;
         }
 
-        /// <summary>Host: one touch at the screen position, or none.</summary>
-        public static void SetTouch(Vector2 position, bool touching = true)
-        {
-            s_touch = new Touch { position = position };
-            touchCount = touching ? 1 : 0;
-        }
+        /// <summary>Host: the first touch's screen position.</summary>
+        public static void SetTouch(Vector2 position) { s_touch = new Touch { position = position }; }
 
-        internal static void Reset() { s_down = false; s_downFrame = -1; s_touch = default(Touch); touchCount = 0; mousePosition = Vector3.zero; }
+        internal static void Reset() { s_down = false; s_downFrame = -1; s_touch = default(Touch); mousePosition = Vector3.zero; }
     }
 
     public static class Screen
@@ -120,7 +114,6 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { return Ints.TryGetValue(key, out int v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Ints[key] = value; }
-        public static bool HasKey(string key) { return Ints.ContainsKey(key); }
         public static void Save() { if (path != null) File.WriteAllLines(path, Ints.Select(p => p.Key + "=" + p.Value)); }
         internal static void Reset() { s_ints = null; }
     }

@@ -38,7 +38,6 @@ namespace UnityEngine
         public int childCount { get { return m_children.Count; } }
         public Transform GetChild(int index) { return m_children[index]; }
         public Transform FindChild(string name) { return m_children.Find(c => c.name == name); }
-        public Transform Find(string name) { return FindChild(name); }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
 

@@ -43,9 +43,7 @@ public class tk2dBaseSprite : MonoBehaviour
     public tk2dSpriteCollectionData Collection
     {
         get { return m_collection ?? (m_collection = tk2dSpriteCollectionData.Default); }
-        set { m_collection = value; }
     }
-    public int spriteId { get { return m_spriteId; } }
     public tk2dSpriteDefinition CurrentSprite { get { return Collection.GetDefinition(m_spriteId); } }
     public void SetSprite(int newSpriteId) { m_spriteId = newSpriteId; }
     public bool SetSprite(string spriteName)

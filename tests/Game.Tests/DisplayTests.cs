@@ -6,30 +6,14 @@ using Xunit;
 public class DisplayTests : SceneTest
 {
     const int Listener = -13;
-    readonly GameObject m_root;
     readonly EventManager m_events;
     readonly User m_user;
 
     public DisplayTests()
     {
-        m_root = new GameObject("Scene");
-        m_root.SetActive(false);
         m_events = MapScene.Add<EventManager>(m_root.transform, "EventManager");
         m_user = MapScene.Add<User>(m_root.transform, "User");
         MapScene.Add<LocalisationManager>(m_root.transform, "LocalisationManager");
-    }
-
-    // An object made inactive below the scene, set up, then switched on.
-    T Make<T>(string name, System.Action<T> setup) where T : Component
-    {
-        GameObject go = MapScene.Child(m_root.transform, name);
-        go.SetActive(false);
-        T component = go.AddComponent<T>();
-        setup(component);
-        m_root.SetActive(true);
-        component.gameObject.SetActive(true);
-        Host.Step();
-        return component;
     }
 
     static void Bar(ValueBar bar)
@@ -178,7 +162,6 @@ public class DisplayTests : SceneTest
     [Fact]
     public void ThePauseMenuShowsTheCurrentObjectives()
     {
-        m_root.SetActive(true);
         Host.Step();
         m_user.m_currentBattle = MapScene.ExampleBattles()[1];
         m_user.m_currentBattle.m_objectives[1].m_complete = true;

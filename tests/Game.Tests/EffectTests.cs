@@ -7,26 +7,12 @@ using Xunit;
 
 public class EffectTests : SceneTest
 {
-    readonly GameObject m_root;
     readonly EventManager m_events;
 
     public EffectTests()
     {
-        m_root = new GameObject("Scene");
         m_events = MapScene.Add<EventManager>(m_root.transform, "EventManager");
         MapScene.Add<InstanceManager>(m_root.transform, "InstanceManager");
-    }
-
-    // An object made switched off, set up as a scene would, then switched on.
-    T Make<T>(string name, System.Action<T> setup) where T : Component
-    {
-        GameObject go = MapScene.Child(m_root.transform, name);
-        go.SetActive(false);
-        T component = go.AddComponent<T>();
-        setup(component);
-        go.SetActive(true);
-        Host.Step();
-        return component;
     }
 
     static ColourSetter Effect(Transform parent, string name)

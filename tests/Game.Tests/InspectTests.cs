@@ -56,6 +56,13 @@ public class InspectTests : SceneTest
         Assert.Equal("tooltip_gamemode_move", tooltip.m_localisationCode);
         Assert.Equal(popup.m_gameModeHolder.m_tooltipDisplayAnchor.position, tooltip.m_spawnPosition);
 
+        // During the hero-swap tutorial, Start moves the tutorial on instead.
+        TutorialManager tutorial = m_scene.Root.AddComponent<TutorialManager>();
+        tutorial.swapHero = true;
+        MapScene.Tap(popup.m_start.Button);
+        Assert.Equal(TutorialManager.Tutorial.Tutorial_09, tutorial.m_currentStep);
+        Assert.True(popup.m_content.activeSelf);
+
         MapScene.Tap(popup.m_start.Button);
         Host.Step();
         m_scene.Events.NextEvent(eEvent.InspectBattle, Listener);

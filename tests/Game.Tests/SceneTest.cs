@@ -10,9 +10,24 @@ using Xunit;
 /// </summary>
 public abstract class SceneTest : IDisposable
 {
+    protected readonly GameObject m_root;
+
     protected SceneTest()
     {
         Host.ResetScene();
+        m_root = new GameObject("Scene");
+    }
+
+    /// <summary>An object made switched off below the scene, set up as a scene would, then switched on.</summary>
+    protected T Make<T>(string name, Action<T> setup) where T : Component
+    {
+        GameObject go = MapScene.Child(m_root.transform, name);
+        go.SetActive(false);
+        T component = go.AddComponent<T>();
+        setup(component);
+        go.SetActive(true);
+        Host.Step();
+        return component;
     }
 
     public void Dispose()
