@@ -7,12 +7,12 @@ public class ButtonTests : SceneTest
 {
     const int Listener = -11;
     readonly MapScene m_scene;
-    readonly Transform m_root;
+    readonly Transform m_sceneRoot;
 
     public ButtonTests()
     {
         m_scene = MapScene.Build();
-        m_root = m_scene.Root.transform;
+        m_sceneRoot = m_scene.Root.transform;
         Host.Step();
     }
 
@@ -33,7 +33,7 @@ public class ButtonTests : SceneTest
     public void AButtonClicksSwapsSpritesAndSwitches()
     {
         Drain<EventAudio>(eEvent.Audio);
-        uiButton button = MapScene.Button<uiButton>(m_root, "Play");
+        uiButton button = MapScene.Button<uiButton>(m_sceneRoot, "Play");
         button.m_atlasName = "Play";
         Host.Step();
 
@@ -83,7 +83,7 @@ public class ButtonTests : SceneTest
     [Fact]
     public void TheAchievementButtonNeedsASignedInPlatform()
     {
-        uiAchievementButton button = MapScene.Button<uiAchievementButton>(m_root, "Achievements");
+        uiAchievementButton button = MapScene.Button<uiAchievementButton>(m_sceneRoot, "Achievements");
         Host.Step();
         Assert.True(Greyed(button));
         button.Enable();
@@ -111,7 +111,7 @@ public class ButtonTests : SceneTest
     {
         GameObject display = m_scene.Game.m_playerInfo.m_medallionParent;
         uiButton currency = MapScene.Button<uiButton>(display.transform, "Currency");
-        GameObject go = MapScene.Child(m_root, "Chest");
+        GameObject go = MapScene.Child(m_sceneRoot, "Chest");
         go.SetActive(false);
         go.AddComponent<tk2dUIItem>();
         go.AddComponent<ParticleSystem>();
@@ -153,7 +153,7 @@ public class ButtonTests : SceneTest
     [Fact]
     public void TheBuyPopupShowsTheCostAndReportsTheChoice()
     {
-        GameObject go = MapScene.Child(m_root, "BuyPopup");
+        GameObject go = MapScene.Child(m_sceneRoot, "BuyPopup");
         go.SetActive(false);
         uiBuyPopup popup = go.AddComponent<uiBuyPopup>();
         popup.m_buyBtn = MapScene.Button<uiButton>(go.transform, "Buy");
@@ -192,7 +192,7 @@ public class ButtonTests : SceneTest
     [Fact]
     public void AShopPanelShowsItsItemAndCallsBack()
     {
-        GameObject go = MapScene.Child(m_root, "Panel");
+        GameObject go = MapScene.Child(m_sceneRoot, "Panel");
         go.SetActive(false);
         ShopItemPanel panel = go.AddComponent<ShopItemPanel>();
         panel.m_buyButton = MapScene.Button<uiButton>(go.transform, "Buy");
