@@ -76,12 +76,11 @@ namespace Briteto
 
 			// Invalid JSON makes Parse throw. A missing key yields null, and ToString then throws.
 			JArray jsonMessages = JArray.Parse(http);
+			// Every message is counted before any popup is created, because an image-less message
+			// is decremented synchronously inside StartCoroutine.
+			messagesQueued += jsonMessages.Count;
 			for(int i=0; i<jsonMessages.Count; ++i)
 			{
-				// This is incremented before the popup is created, because an image-less message
-				// is decremented synchronously inside StartCoroutine.
-				messagesQueued++;
-
 				BritetoMessage msg = new BritetoMessage();
 				msg.id = (int)jsonMessages[i]["id"];
 				msg.heading = jsonMessages[i]["heading"].ToString();
