@@ -33,7 +33,7 @@ public class PoolManager : MonoBehaviour
 		}
 		else
 		{
-			GameObject prefab = System.Array.Find(m_prefabs, p => p != null && p.name == poolName);
+			GameObject prefab = FindPrefab(poolName);
 			if (prefab == null)
 			{
 				TDebug.LogError("PoolManager: no free object or prefab for pool " + poolName);
@@ -82,7 +82,7 @@ public class PoolManager : MonoBehaviour
 	/// </summary>
 	public void PrepareAudioPool(string poolName, int count)
 	{
-		GameObject prefab = System.Array.Find(m_prefabs, p => p != null && p.name == poolName);
+		GameObject prefab = FindPrefab(poolName);
 		for (int i = 0; i < count; ++i)
 		{
 			GameObject source = prefab != null ? Instantiate(prefab) : new GameObject(poolName, typeof(AudioSource));
@@ -105,6 +105,11 @@ public class PoolManager : MonoBehaviour
 		}
 		m_audioSources.Clear();
 		AudioPoolReady = false;
+	}
+
+	GameObject FindPrefab(string poolName)
+	{
+		return System.Array.Find(m_prefabs, p => p != null && p.name == poolName);
 	}
 
 	static void SetPoolObjectActive(GameObject obj, bool active)

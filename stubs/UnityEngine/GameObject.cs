@@ -79,17 +79,8 @@ namespace UnityEngine
         /// <summary>Depth first, this object first, active objects only.</summary>
         public T[] GetComponentsInChildren<T>()
         {
-            List<T> found = new List<T>();
-            Collect(found);
-            return found.ToArray();
-        }
-
-        void Collect<T>(List<T> found)
-        {
-            if (!activeInHierarchy) return;
-            found.AddRange(m_components.OfType<T>());
-            foreach (Transform child in m_transform.m_children.ToArray())
-                child.gameObject.Collect(found);
+            if (!activeInHierarchy) return new T[0];
+            return Tree(true).SelectMany(go => go.m_components.OfType<T>()).ToArray();
         }
 
         public void SetActive(bool value)
@@ -110,12 +101,14 @@ namespace UnityEngine
             return Host.s_objects.FirstOrDefault(go => go.activeInHierarchy && go.tag == tag);
         }
 
-        internal IEnumerable<GameObject> Tree()
+        /// <summary>This object and those below it, depth first; less the parts switched off themselves when asked.</summary>
+        internal IEnumerable<GameObject> Tree(bool skipSwitchedOff = false)
         {
             yield return this;
             foreach (Transform child in m_transform.m_children.ToArray())
-                foreach (GameObject go in child.gameObject.Tree())
-                    yield return go;
+                if (!skipSwitchedOff || child.gameObject.m_activeSelf)
+                    foreach (GameObject go in child.gameObject.Tree(skipSwitchedOff))
+                        yield return go;
         }
 
         internal void DestroyTree()

@@ -103,7 +103,8 @@ namespace UnityEngine
         {
             bool now = go.activeInHierarchy;
             if (now == was) return;
-            foreach (GameObject child in Tree(go))
+            // The objects whose activeInHierarchy follows go's.
+            foreach (GameObject child in go.Tree(true))
             {
                 foreach (MonoBehaviour mb in child.m_components.OfType<MonoBehaviour>().ToArray())
                 {
@@ -112,15 +113,6 @@ namespace UnityEngine
                     else if (mb.m_awoken && mb.enabled) Send(mb, "OnDisable");
                 }
             }
-        }
-
-        // The objects whose activeInHierarchy follows go's: its subtree less the parts switched off themselves.
-        static IEnumerable<GameObject> Tree(GameObject go)
-        {
-            yield return go;
-            foreach (Transform child in go.transform.m_children.ToArray())
-                if (child.gameObject.activeSelf)
-                    foreach (GameObject below in Tree(child.gameObject)) yield return below;
         }
 
         /// <summary>Calls the named message on the script if it declares one, whatever its access.</summary>
