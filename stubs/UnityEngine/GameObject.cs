@@ -124,13 +124,14 @@ namespace UnityEngine
                     Host.Send(mb, "OnDestroy");
                 }
             }
-            m_transform.SetParent(null, false);
             foreach (KeyValuePair<GameObject, bool> entry in tree)
             {
                 entry.Key.m_destroyed = true;
                 entry.Key.m_components.ForEach(c => c.m_destroyed = true);
                 Host.s_objects.Remove(entry.Key);
             }
+            // Detached once destroyed, so leaving a switched-off parent wakes nothing.
+            m_transform.SetParent(null, false);
         }
 
         internal GameObject Clone()
