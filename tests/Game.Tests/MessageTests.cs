@@ -94,8 +94,8 @@ public class MessageTests : SceneTest
     [Fact]
     public void AFailedQueryShowsNothing()
     {
-        int port;
-        using (MessageServer server = StartServer()) port = server.Port;
+        // The proxy is left pointing at a server that has stopped.
+        StartServer().Dispose();
         Build();
         m_screen.GetMessages();
         WaitFor(() => m_manager.www.queryFailed);
