@@ -156,6 +156,7 @@ public class MapScene
         node.m_renderers = new Renderer[] { art.GetComponent<Renderer>() };
         node.m_flagSprites = new[] { Sprite<tk2dSprite>(go.transform, "Flag", "Flag") };
         node.m_selectHighlight = new[] { Child(go.transform, "Highlight") };
+        node.m_selectHighlight[0].SetActive(false);
         node.m_prisonHeroHolder = Child(go.transform, "HeroHolder").transform;
         Child(go.transform, "Effect_StarBurst").SetActive(false);
         if (node is MapNode_Gate gate)
@@ -163,6 +164,7 @@ public class MapScene
             gate.m_cost = Text(go.transform, "Cost");
             gate.m_gateLockedSprite = Child(go.transform, "Locked");
             gate.m_gateLockedSelectedSprite = Child(go.transform, "LockedSelected");
+            gate.m_gateLockedSelectedSprite.SetActive(false);
             gate.m_gateLockedFlags = new[] { Child(go.transform, "LockedFlag") };
             gate.m_gateUnlockedFlags = new[] { Child(go.transform, "UnlockedFlag") };
         }

@@ -77,6 +77,9 @@ public class MapTests : SceneTest
     {
         Build();
         uiBattleButton unlocked = Node(2);
+        // At start no node is selected, a gate included.
+        Assert.False(unlocked.m_mapNode.m_selectHighlight[0].activeSelf);
+        Assert.False(((MapNode_Gate)Node(3).m_mapNode).m_gateLockedSelectedSprite.activeSelf);
         const int listener = -5;
         m_scene.Events.HasEvent(eEvent.InspectBattle, listener);
 
@@ -96,6 +99,7 @@ public class MapTests : SceneTest
         Assert.Equal(uiEventAction.Opened, opened.m_action);
         Assert.Same(unlocked.gameObject, opened.m_mapNode);
         Assert.True(unlocked.m_mapNode.m_selectHighlight[0].activeSelf);
+        Assert.False(Node(1).m_mapNode.m_selectHighlight[0].activeSelf);
 
         // A second click while the preview is open is ignored; closing it deselects the node.
         MapScene.Tap(unlocked.Button);
