@@ -57,7 +57,9 @@ public class AudioEventPackage
 			LoadAudioClips();
 
 		AudioParams overrides = ev.m_overrideParams ?? new AudioParams();
-		float groupVolume = (m_audioGroup == AudioGroup.Music) ? AudioManager.MusicVolume : AudioManager.SFXVolume;
+		// A sound plays at its group's stored volume and is muted while its group is off.
+		bool music = (m_audioGroup == AudioGroup.Music);
+		float groupVolume = music ? AudioManager.Instance.m_musicVolume : AudioManager.Instance.m_sfxVolume;
 
 		PlayingSource playing = new PlayingSource();
 		playing.m_source = sourceObject.GetComponent<AudioSource>();
@@ -69,7 +71,7 @@ public class AudioEventPackage
 		source.clip = (m_clips.Length > 0) ? m_clips[Random.Range(0, m_clips.Length)] : null;
 		source.pitch = Vary(Pick(overrides.m_pitch, m_defaultParams.m_pitch, 1f), Pick(overrides.m_pitchVariance, m_defaultParams.m_pitchVariance, 0f));
 		source.volume = (playing.m_fadeInTime > 0f) ? 0f : playing.m_volume;
-		source.mute = false;
+		source.mute = !(music ? AudioManager.MusicEnabled : AudioManager.SFXEnabled);
 		if (playing.m_follow != null)
 			sourceObject.transform.position = playing.m_follow.position;
 		source.Play();
@@ -129,14 +131,15 @@ public class AudioEventPackage
 	}
 
 	/// <summary>
-	/// Stops the sources, fading them out over the fade-out time when one is set.
+	/// Stops the sources, fading them out over the fade-out time when one is set; a paused source,
+	/// which would not fade, is released at once.
 	/// </summary>
 	public void StopAudioEvent()
 	{
 		float fadeOutTime = m_defaultParams.m_fadeOutTime;
 		foreach (PlayingSource playing in m_sources.ToArray())
 		{
-			if (fadeOutTime > 0f)
+			if (fadeOutTime > 0f && !playing.m_paused)
 				playing.m_fadeOutTime = fadeOutTime;
 			else
 				Release(playing);
@@ -167,9 +170,15 @@ public class AudioEventPackage
 		}
 	}
 
+	/// <summary>
+	/// Null, and each field left at -1, keep the current default.
+	/// </summary>
 	public void SetDefaultAudioParams(AudioParams p)
 	{
-		m_defaultParams = p;
+		if (p != null)
+			m_defaultParams = new AudioParams(Pick(p.m_volume, m_defaultParams.m_volume, -1f), Pick(p.m_volumeVariance, m_defaultParams.m_volumeVariance, -1f),
+				Pick(p.m_pitch, m_defaultParams.m_pitch, -1f), Pick(p.m_pitchVariance, m_defaultParams.m_pitchVariance, -1f),
+				Pick(p.m_fadeInTime, m_defaultParams.m_fadeInTime, -1f), Pick(p.m_fadeOutTime, m_defaultParams.m_fadeOutTime, -1f));
 	}
 
 	public void FreeOldestSource()

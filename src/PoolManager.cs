@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Pools of objects by prefab name, from the prefabs set on it as a scene would. Get reuses a pooled
-/// copy that was given back, or instantiates the prefab; Return switches the object off and keeps it.
+/// copy that was given back, or instantiates the prefab, but the audio pool keeps the count it was
+/// prepared with; Return switches the object off and keeps it.
 /// </summary>
 public class PoolManager : MonoBehaviour
 {
@@ -30,6 +31,10 @@ public class PoolManager : MonoBehaviour
 		{
 			obj = free[free.Count - 1];
 			free.RemoveAt(free.Count - 1);
+		}
+		else if (m_audioSources.Exists(s => m_poolOf[s] == poolName))
+		{
+			return null;
 		}
 		else
 		{

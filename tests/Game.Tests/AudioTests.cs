@@ -18,6 +18,10 @@ public class AudioTests : SceneTest
         MapScene.Add<GameManager>(root.transform, "GameManager");
         m_pool = MapScene.Add<PoolManager>(root.transform, "PoolManager");
         m_audio = MapScene.Add<AudioManager>(root.transform, "AudioManager");
+        m_audio.m_numPooledAudioSourcePackages = 3;
+        GameObject prefabs = MapScene.Child(root.transform, "Prefabs");
+        prefabs.SetActive(false);
+        m_pool.m_prefabs = new[] { MapScene.Add<AudioSource>(prefabs.transform, AudioEventPackage.AUDIO_POOL).gameObject };
         Holder("Dialog/Battle/Human", Package("FewShoutOneShot", 3));
         Holder("Dialog/Battle/Troll", Package("FewShoutOneShot", 5));
         Holder("SFX/UI", Package("Click", 2));
@@ -48,6 +52,11 @@ public class AudioTests : SceneTest
     AudioSource[] Playing(string clip = null)
     {
         return m_pool.GetComponentsInChildren<AudioSource>().Where(s => s.isPlaying && (clip == null || s.clip.name == clip)).ToArray();
+    }
+
+    void SetParams(string name, AudioParams overrideParams)
+    {
+        m_events.AddEvent(new EventAudio(name, overrideParams) { m_action = EventAudio.AudioAction.SetParams });
     }
 
     void Send(string name, EventAudio.AudioAction action = EventAudio.AudioAction.Play)
@@ -82,9 +91,16 @@ public class AudioTests : SceneTest
         Send("SFX/UI/Click", EventAudio.AudioAction.Stop);
         Assert.False(m_audio.IsEventActive("SFX/UI/Click"));
 
-        m_events.AddEvent(new EventAudio("SFX/UI/Click", new AudioParams(0.5f, 0f, 1f, 0f, 0f, 0f)) { m_action = EventAudio.AudioAction.SetParams });
+        // SetParams keeps the current default for no params and for each field left at -1.
+        SetParams("SFX/UI/Click", new AudioParams { m_fadeOutTime = 0.5f });
+        SetParams("SFX/UI/Click", null);
+        SetParams("SFX/UI/Click", new AudioParams { m_volume = 0.5f });
         Send("SFX/UI/Click");
         Assert.Equal(0.5f * 0.8f, Playing("Audio/Click2").Single().volume, 3);
+        Send("SFX/UI/Click", EventAudio.AudioAction.Stop);
+        Assert.Single(Playing("Audio/Click2"));
+        Host.Run(0.5f);
+        Assert.Empty(Playing("Audio/Click2"));
 
         // A clip ends after its length and its source goes back to the pool.
         Host.Run(Resources.ClipLength + 0.1f);
@@ -92,6 +108,14 @@ public class AudioTests : SceneTest
         Send("SFX/UI/Click", EventAudio.AudioAction.PrepareAudioClips);
         m_audio.CleanUpUnusedAudioClipAssets();
         Host.Run(0.2f);
+
+        // The pool keeps the count it was prepared with, and the manager's end destroys every source.
+        for (int i = 0; i < 4; i++)
+            Send("SFX/UI/Click");
+        Assert.Equal(3, Playing().Length);
+        Assert.Contains(Debug.Logs, l => l.Contains("No free audio source for Click"));
+        Object.Destroy(m_audio.gameObject);
+        Assert.Equal(0, m_pool.transform.childCount);
     }
 
     [Fact]
@@ -149,11 +173,19 @@ public class AudioTests : SceneTest
         AudioManager.MusicEnabled = false;
         Assert.True(Playing("Audio/Theme0").Single().mute);
         Assert.False(Playing("Audio/Click2").Single().mute);
+        // Music played while off is muted at its stored volume, and heard once music is on again.
+        Send("Music/Theme");
+        Assert.Equal(2, Playing("Audio/Theme0").Count(s => s.mute && s.volume == 0.8f));
+        AudioManager.MusicEnabled = true;
+        Assert.Equal(2, Playing("Audio/Theme0").Count(s => !s.mute && s.volume == 0.8f));
 
+        // A paused sound that is stopped does not come back on focus gain, fade-out or not.
         Host.ApplicationFocus(false);
         Assert.Empty(Playing());
+        SetParams("Music/Theme", new AudioParams { m_fadeOutTime = 1f });
+        Send("Music/Theme", EventAudio.AudioAction.Stop);
         Host.ApplicationFocus(true);
-        Assert.Equal(2, Playing().Length);
+        Assert.Equal("Audio/Click2", Playing().Single().clip.name);
 
         Send("", EventAudio.AudioAction.Play);
         Send("No/Such/Event");
