@@ -107,8 +107,9 @@ public class AudioManager : MonoBehaviour
     void OnDestroy()
     {
         StopAllCoroutines();            
-        // Uses m_poolManager without a check, although Start only uses it when present.
-        m_poolManager.CleanUpAudioPool();
+        // Only a pool manager found at Start has a pool to clean up.
+        if(m_poolManager)
+            m_poolManager.CleanUpAudioPool();
     }
 
     void OnApplicationFocus(bool focus)

@@ -53,11 +53,14 @@ public class UpdatePauseMenuObjectives : MonoBehaviour
 				m_objectivePanel.SetActive(true);
 		}
 		
-		// More battle objectives than UI slots is logged, and the loop then goes past the end of
-		// m_objectives.
+		// More battle objectives than UI slots is logged, and only the first m_objectives.Length
+		// are shown.
 		int numObjectives = battle.m_objectives.Length;
 		if(numObjectives > m_objectives.Length)
+		{
 			TDebug.LogError("UpdatePauseMenuObjectives: There is not enough objectives set for every objective in this battle!");
+			numObjectives = m_objectives.Length;
+		}
 		
 		for(int i = 0; i < numObjectives; i++)
 		{

@@ -291,11 +291,12 @@ public class uiBattleButton : uiButton
         //Reset friends info
         m_friends.Clear();
 
-        // The hero goes back to the default layer here but is not returned to the pool;
-        // GetNodeHero returns the next one only if one is still held.
+        // The hero goes back to the default layer and to the pool, as GetNodeHero does, so
+        // the next enable fetches one again.
         if (hero != null)
         {
 			Briteto.Helper.SetLayerRecursively(hero, GameManager.LAYER_ID_DEFAULT);
+			m_poolManager.Return(hero);
         }
 
         hero = null;
@@ -494,23 +495,24 @@ public class uiBattleButton : uiButton
 				
 				if(newMapNode == null)
 				{
-					// Only logged, so a missing gate node still falls through to the following
-					// lines with a null object.
 					TDebug.LogError("We couldn't create this gate node?!");
 				}
-                newMapNode.SetActive(false);
-                newMapNode.transform.parent = transform;
-                newMapNode.transform.localPosition = Vector3.zero;
-                newMapNode.transform.localScale = Vector3.one;
-                newMapNode.GetComponent<tk2dUITweenItem>().uiItem = Button;
-                newMapNode.SetActive(true);
+				else
+				{
+	                newMapNode.SetActive(false);
+	                newMapNode.transform.parent = transform;
+	                newMapNode.transform.localPosition = Vector3.zero;
+	                newMapNode.transform.localScale = Vector3.one;
+	                newMapNode.GetComponent<tk2dUITweenItem>().uiItem = Button;
+	                newMapNode.SetActive(true);
 				
-				m_mapNode = newMapNode.GetComponent<MapNode>();
-				// A gate shows open only once its battle is Complete; the cost text shows the
-				// required stars.
-				bool locked = !(battleProgress == Battle.Flag.Complete);
-				m_mapNode.SetGateLocked(locked);
-				(m_mapNode as MapNode_Gate).m_cost.text = m_battle.m_requiredStars.ToString();
+					m_mapNode = newMapNode.GetComponent<MapNode>();
+					// A gate shows open only once its battle is Complete; the cost text shows the
+					// required stars.
+					bool locked = !(battleProgress == Battle.Flag.Complete);
+					m_mapNode.SetGateLocked(locked);
+					(m_mapNode as MapNode_Gate).m_cost.text = m_battle.m_requiredStars.ToString();
+				}
 			}
 			
 			m_starContainer.SetActive(false);

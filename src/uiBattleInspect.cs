@@ -192,6 +192,13 @@ public class uiBattleInspect : MonoBehaviour
                 case uiEventAction.Revived:
                     m_back.Enable();
                     m_fadeBtn.Enable();
+                    if (m_battleInfo != null && m_battleInfo.m_isGate)
+                    {
+                        for (int i = 0; i < m_heroButtons.Length; ++i)
+                        {
+                            m_heroButtons[i].Enable();
+                        }
+                    }
                     // Start is not re-enabled here directly; UpdateVisuals decides it from the
                     // current hero and stars.
                     UpdateVisuals();
@@ -227,12 +234,12 @@ public class uiBattleInspect : MonoBehaviour
             else
             {
                 // Selecting a hero that is down greys out Start; otherwise it is enabled only when
-                // a gate's star need is met.
+                // a gate's star need is met and the gate is unlocked.
                 if (e.m_class == UnitClass.None || e.m_class == UnitClass.None || m_user.HeroDownTime(e.m_class) > 0f)
                 {
                     m_start.DisableGreyOut();
                 }
-                else if (!m_battleInfo.m_isGate || (m_battleInfo.m_isGate && m_user.m_stars >= m_battleInfo.m_requiredStars))
+                else if (!m_battleInfo.m_isGate || (m_battleInfo.m_isGate && m_user.m_stars >= m_battleInfo.m_requiredStars && m_battleInfo.m_gateUnlocked))
                 {
                     m_start.Enable();
                 }
@@ -422,7 +429,11 @@ public class uiBattleInspect : MonoBehaviour
         if (m_user.m_stars >= m_battleInfo.m_requiredStars)
         {
             m_unlock.gameObject.SetActive(false);
-            m_start.Enable();
+            // Start also needs a selected hero that is not down, as in UpdateVisuals.
+            if (m_user.m_selectedHero != UnitClass.None && m_user.HeroDownTime(m_user.m_selectedHero) <= 0f)
+            {
+                m_start.Enable();
+            }
 
             // Get node
             uiBattleButton node = ScreenMap.Instance.GetNode(m_battleInfo.m_id);

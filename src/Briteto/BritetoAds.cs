@@ -87,6 +87,18 @@ namespace Briteto
             Initialise();
         }
 
+        private void OnDestroy()
+        {
+            SupersonicEvents.onRewardedVideoInitSuccessEvent    -= OnRewardedVideoInitSuccess;
+            SupersonicEvents.onRewardedVideoInitFailEvent       -= OnRewardedVideoInitFail;
+            SupersonicEvents.onRewardedVideoAdOpenedEvent       -= OnRewardedVideoAdOpened;
+            SupersonicEvents.onRewardedVideoAdClosedEvent       -= OnRewardedVideoAdClosed;
+            SupersonicEvents.onRewardedVideoAdRewardedEvent     -= OnRewardedVideoAdRewarded;
+            SupersonicEvents.onVideoAvailabilityChangedEvent    -= OnVideoAvailabilityChanged;
+            SupersonicEvents.onVideoStartEvent                  -= OnVideoStart;
+            SupersonicEvents.onVideoEndEvent                    -= OnVideoEnd;
+        }
+
         public void OnApplicationPause(bool pause)
         {
             OnPause(pause);
@@ -170,10 +182,16 @@ namespace Briteto
         /// </summary>
         protected virtual void OnRewardedVideoAdClosed()
         {
-            // Closing only hides the waiting screen. The callback fires only from the rewarded
-            // event below.
+            // Closing hides the waiting screen. A video closed before the rewarded event below
+            // reports Skipped.
             if (null != waitingScreen)
                 waitingScreen.SetActive(false);
+
+            if (null != onAdvertisementCompleteCallback)
+            {
+                onAdvertisementCompleteCallback(AdResult.Skipped);
+                onAdvertisementCompleteCallback = null;
+            }
         }
 
         /// <summary>
@@ -330,6 +348,8 @@ namespace Briteto
             // send fail callback
             if (null != callback)
                 callback(AdResult.Failed);
+            // The request is over, so an ad that opens late reports nothing more.
+            onAdvertisementCompleteCallback = null;
         }
 
         protected void Initialise()

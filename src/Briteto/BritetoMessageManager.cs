@@ -191,6 +191,8 @@ namespace Briteto
 
 		public void ClearMessages()
 		{
+			foreach (GameObject popup in MessagePopups)
+				Destroy(popup);
 			MessagePopups.Clear();
 			messages.Clear();
 			Instance.messageDisplayedIndex = -1;

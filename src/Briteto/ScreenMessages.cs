@@ -105,9 +105,10 @@ namespace Briteto
 				RectTransform oldRect = oldMsgPopup.GetComponent<RectTransform>();
 				TransitionManager.StartTransition( (anchor) => oldRect.anchorMin = (Vector2)anchor, new object[]{ new Vector2( 0.5f, 0.5f), new Vector2( 1.5f, 0.5f) }, duration, TransitionManager.TransitionSmooth, 1, 0f, null);
 				TransitionManager.StartTransition( (anchor) => oldRect.anchorMax = (Vector2)anchor, new object[]{ new Vector2( 0.5f, 0.5f), new Vector2( 1.5f, 0.5f) }, duration, TransitionManager.TransitionSmooth, 1, 0f, null);
-				// The departing popup stops advancing the sequence if it is clicked during its
-				// slide-out.
+				// The departing popup stops advancing the sequence if either of its buttons is
+				// clicked during its slide-out.
 				oldMsgPopup.GetComponent<BritetoMessagePopup>().ButtonOK.onClick.RemoveAllListeners();
+				oldMsgPopup.GetComponent<BritetoMessagePopup>().ButtonURLNoThanks.onClick.RemoveAllListeners();
 			}
 
 			if (messageManager.messageDisplayedIndex >= messageManager.MessagePopups.Count)
@@ -118,6 +119,9 @@ namespace Briteto
 				displayingMessages = false;
 				Background.SetActive(false);
 				messageManager.messageDisplayedIndex = -1;
+				// Popups added during the wait start a new sequence.
+				if (messageManager.MessagePopups.Count > 0)
+					DisplayAllMessages();
 
 				yield break;
 			}

@@ -22,9 +22,9 @@ namespace Briteto
         {
             get
             {
-                // Only the first touch is read, so this has no value with mouse input alone and
-                // two-finger drags follow whichever touch is index 0.
-                return Input.GetTouch(0).position;
+                // The first touch is read, or the mouse when there is no touch, so two-finger
+                // drags follow whichever touch is index 0.
+                return Input.touchCount > 0 ? Input.GetTouch(0).position : (Vector2)Input.mousePosition;
             }
         }
         float m_colliderZeroValueWorldPosX;

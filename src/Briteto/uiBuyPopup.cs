@@ -58,11 +58,15 @@ namespace Briteto
             m_descriptionText.text = in_descriptionLocalised;
 			// Example: a cost of 12500 is shown as "12,500".
 			m_costText.text = m_cost.ToString("#,##0");
+			// Buy is greyed when the player can't afford it, and enabled again for an affordable
+			// purchase.
 			if (User.Instance.Medallions < m_cost)
 			{
-				// Buy is only greyed when the player can't afford it; nothing here re-enables it
-				// for a later cheaper purchase.
 				m_buyBtn.DisableGreyOut();
+			}
+			else
+			{
+				m_buyBtn.Enable();
 			}
 		}
 

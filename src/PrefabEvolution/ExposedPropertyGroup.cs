@@ -14,16 +14,17 @@ namespace PrefabEvolution {
 		public bool Expanded {
 			get {
 				if (!expandedLoaded) {
-					// A missing Id sets expanded to false through out, so a group never stored
-					// reads as collapsed despite the true default.
-					expandedDict.TryGetValue(Id, out expanded);
+					// A group never stored keeps the true default.
+					bool stored;
+					if (expandedDict.TryGetValue(Id, out stored))
+						expanded = stored;
 					expandedLoaded = true;
 				}
 				return expanded;
 			}
 			set {
 				// Returning early on an unchanged value means no dictionary entry is written.
-				if (value == expanded) return;
+				if (value == Expanded) return;
 				
 				if (!expandedDict.ContainsKey(Id))
 					expandedDict.Add(Id, true);

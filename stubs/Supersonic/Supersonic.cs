@@ -1,6 +1,6 @@
 // Stand-in for the Supersonic ad SDK: an ad service is not rebuilt. No ad is shown; the agent answers
 // through SupersonicEvents' events, one a frame, as the SDK would. Its public settings let a test make
-// it offer no video or fail its init.
+// it offer no video, fail its init or have the user close the video early.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,6 +16,8 @@ public class Supersonic
     /// <summary>Setting: a non-zero code makes initRewardedVideo fail with it.</summary>
     public int initFailCode;
     public string initFailDescription = string.Empty;
+    /// <summary>Setting: the user closes each video before it ends, so it is not rewarded.</summary>
+    public bool closeBeforeEnd;
 
     public bool started { get; private set; }
     public bool paused { get; private set; }
@@ -38,15 +40,19 @@ public class Supersonic
         SetAvailable(!offerNoVideo);
     }
 
-    /// <summary>Opened, start, end, rewarded and closed over the next frames, then a video is available again.</summary>
+    /// <summary>Opened, start, end, rewarded and closed over the next frames (end and rewarded left out when
+    /// closed early), then a video is available again.</summary>
     public void showRewardedVideo()
     {
         if (!m_available) return;
         SetAvailable(false);
         SupersonicEvents.Queue(() => SupersonicEvents.Raise(SupersonicEvents.onRewardedVideoAdOpenedEvent));
         SupersonicEvents.Queue(() => SupersonicEvents.Raise(SupersonicEvents.onVideoStartEvent));
-        SupersonicEvents.Queue(() => SupersonicEvents.Raise(SupersonicEvents.onVideoEndEvent));
-        SupersonicEvents.Queue(() => SupersonicEvents.Raise(SupersonicEvents.onRewardedVideoAdRewardedEvent, new SupersonicPlacement()));
+        if (!closeBeforeEnd)
+        {
+            SupersonicEvents.Queue(() => SupersonicEvents.Raise(SupersonicEvents.onVideoEndEvent));
+            SupersonicEvents.Queue(() => SupersonicEvents.Raise(SupersonicEvents.onRewardedVideoAdRewardedEvent, new SupersonicPlacement()));
+        }
         SupersonicEvents.Queue(() => SupersonicEvents.Raise(SupersonicEvents.onRewardedVideoAdClosedEvent));
         SetAvailable(!offerNoVideo);
     }

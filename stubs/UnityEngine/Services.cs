@@ -35,7 +35,12 @@ namespace UnityEngine
         static Touch s_touch;
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_down && Time.frameCount == s_downFrame; }
-        public static Touch GetTouch(int index) { return s_touch; }
+        public static int touchCount { get; private set; }
+        public static Touch GetTouch(int index)
+        {
+            if (index < 0 || index >= touchCount) throw new ArgumentException("Index out of bounds.");
+            return s_touch;
+        }
 
         /// <summary>Host: the pointer's screen position and whether it is pressed; a press counts as down on the next frame.</summary>
         public static void SetPointer(Vector3 position, bool down)
@@ -46,9 +51,9 @@ namespace UnityEngine
         }
 
         /// <summary>Host: the first touch's screen position.</summary>
-        public static void SetTouch(Vector2 position) { s_touch = new Touch { position = position }; }
+        public static void SetTouch(Vector2 position) { s_touch = new Touch { position = position }; touchCount = 1; }
 
-        internal static void Reset() { s_down = false; s_downFrame = -1; s_touch = default(Touch); mousePosition = Vector3.zero; }
+        internal static void Reset() { s_down = false; s_downFrame = -1; s_touch = default(Touch); touchCount = 0; mousePosition = Vector3.zero; }
     }
 
     public static class Screen

@@ -40,6 +40,12 @@ public class AdsTests : SceneTest
         Assert.Equal(new[] { new KeyValuePair<BritetoAds.AdResult, object>(BritetoAds.AdResult.Finished, "chest") }, m_results);
         Assert.False(m_ads.waitingScreen.activeSelf);
 
+        // A video the user closes before its end is reported as skipped.
+        Supersonic.Agent.closeBeforeEnd = true;
+        Show("gems");
+        Host.Run(2f);
+        Assert.Equal(new KeyValuePair<BritetoAds.AdResult, object>(BritetoAds.AdResult.Skipped, "gems"), m_results[1]);
+
         Host.ApplicationPause(true);
         Assert.True(Supersonic.Agent.paused);
         Host.ApplicationPause(false);

@@ -177,7 +177,6 @@ public class ButtonTests : SceneTest
         popup.m_cancelBtn.Button.Click();
         Assert.Equal(uiEventAction.Closed, Assert.Single(Drain<EventPurchasePopup>(eEvent.PurchasePopup)).m_action);
 
-        popup.m_buyBtn.Enable();
         popup.SetData(50, "Gold", () => bought++);
         popup.m_buyBtn.Button.Click();
         Assert.Equal(1, bought);

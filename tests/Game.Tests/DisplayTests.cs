@@ -112,7 +112,11 @@ public class DisplayTests : SceneTest
         });
         float pixelsPerUnit = Screen.height / 10f;
 
+        // With no touch the mouse drives the drag.
         slider.m_tk2dUIItem.Press();
+        Input.SetPointer(new Vector3(Screen.width / 2f - pixelsPerUnit, Screen.height / 2f, 0f), true);
+        Host.Step();
+        Assert.Equal(25f, slider.CurrentValue, 2);
         Input.SetTouch(new Vector2(Screen.width / 2f + pixelsPerUnit, Screen.height / 2f));
         Host.Step();
         Assert.Equal(75f, slider.CurrentValue, 2);

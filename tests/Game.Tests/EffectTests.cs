@@ -222,9 +222,9 @@ public class EffectTests : SceneTest
 
         ExposedPropertyGroup.expandedDict.Clear();
         ExposedPropertyGroup group = new ExposedPropertyGroup { Id = 9 };
-        Assert.False(group.Expanded);
-        group.Expanded = true;
-        Assert.True(new ExposedPropertyGroup { Id = 9 }.Expanded);
+        Assert.True(group.Expanded);
+        group.Expanded = false;
+        Assert.False(new ExposedPropertyGroup { Id = 9 }.Expanded);
 
         GameObjectWrapper wrapper = new GameObjectWrapper(inner);
         wrapper.m_IsActive = false;

@@ -115,8 +115,25 @@ public class InspectTests : SceneTest
         Open(3);
         Assert.Equal(new[] { UnitClass.Archer, UnitClass.Heavy }, user.m_alliedHeroes);
 
-        MapScene.Tap(m_scene.Inspect.m_unlock.Button);
+        // The revive popup takes the hero buttons while it is open and gives them back.
+        uiHeroButton heroButton = m_scene.Inspect.m_heroButtons[0];
+        m_scene.Events.AddEvent(new EventReviveHero(UnitClass.Archer, uiEventAction.Opened));
+        Host.Step();
+        Assert.False(heroButton.GetComponent<Collider>().enabled);
+        m_scene.Events.AddEvent(new EventReviveHero(UnitClass.Archer, uiEventAction.Closed));
+        Host.Step();
+        Assert.True(heroButton.GetComponent<Collider>().enabled);
+
+        // Start waits for the unlock, and the unlock for a selected hero that is not down.
+        m_scene.Events.AddEvent(new EventHeroSelect(UnitClass.Heavy, false));
+        Host.Step();
+        Assert.True(Greyed(m_scene.Inspect.m_start));
         user.m_heroDownTimes[(int)UnitClass.Archer] = 10f;
+        MapScene.Tap(m_scene.Inspect.m_unlock.Button);
+        Assert.True(Greyed(m_scene.Inspect.m_start));
+        m_scene.Events.AddEvent(new EventHeroSelect(UnitClass.Heavy, false));
+        Host.Step();
+        Assert.False(Greyed(m_scene.Inspect.m_start));
         m_scene.Events.AddEvent(new EventHeroSelect(UnitClass.Archer, true));
         Host.Step();
         Assert.False(Greyed(m_scene.Inspect.m_start));

@@ -70,6 +70,13 @@ public class MapTests : SceneTest
         Assert.True(HasRays(gate));
         Assert.True(gate.GetComponent<Collider>().enabled);
         Assert.Equal(Battle.Flag.Complete, complete.m_battle.m_progression);
+
+        // With no gate prefab to pool, the gate node is logged and left without a graphic.
+        Object.Destroy(m_scene.Root);
+        m_scene = MapScene.Build(null, s => s.Pool.m_prefabs = s.Pool.m_prefabs.Where(p => p.name != "MapNode_Gate").ToArray());
+        Host.Run(0.5f);
+        Assert.Null(Node(3).m_mapNode);
+        Assert.Contains(Debug.Logs, l => l.Contains("We couldn't create this gate node?!"));
     }
 
     [Fact]
@@ -167,6 +174,12 @@ public class MapTests : SceneTest
         Host.Run(0.6f);
         Assert.True(bubble.activeSelf);
         Assert.Same(pivot, bubble.transform.parent);
+
+        // Switched off and on, the node hands its hero back to the pool and shows one again.
+        prison.gameObject.SetActive(false);
+        prison.gameObject.SetActive(true);
+        Host.Run(0.2f);
+        Assert.Equal(1, prison.m_mapNode.m_prisonHeroHolder.childCount);
     }
 
     [Fact]

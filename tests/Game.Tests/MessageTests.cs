@@ -77,6 +77,7 @@ public class MessageTests : SceneTest
                 Assert.Equal(m_manager.messages[i].heading, shown.m_heading.text);
                 Assert.Equal(i + 1, PlayerPrefs.GetInt("lastMsgID", 0));
                 shown.ButtonOK.Click();
+                shown.ButtonURLNoThanks.Click();
             }
             Host.Run(0.3f);
             Assert.False(m_screen.Background.activeSelf);
