@@ -26,9 +26,9 @@ public class FBFriend : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		tk2dUIItem m_btnClickEvent = friendBtn.Button; // Gets the actual Button
+		tk2dUIItem btnClickEvent = friendBtn.Button; // Gets the actual Button
 
-		m_btnClickEvent.OnClick += ExpandFriends; // Assigns the ExpandFriends function to the button press event
+		btnClickEvent.OnClick += ExpandFriends; // Assigns the ExpandFriends function to the button press event
 
 		m_animator = GetComponent<Animator>();
 	}
@@ -60,8 +60,8 @@ public class FBFriend : MonoBehaviour
 		// Resets the tint to opaque white so the new picture shows in its own colours.
 		mRenderer.material.color = new Color(1f, 1f, 1f, 1f);
 
-		tk2dTextMesh m_text = transform.GetChild(0).GetChild(0).gameObject.GetComponent<tk2dTextMesh>();
-		m_text.text = fbName;
+		tk2dTextMesh nameText = transform.GetChild(0).GetChild(0).gameObject.GetComponent<tk2dTextMesh>();
+		nameText.text = fbName;
 
 		gameObject.SetActive(active);
 	}

@@ -34,7 +34,7 @@ public class GemExplode : MonoBehaviour
 		UpdatePause();
 	}
 
-    public void SetGemColour(Color in_c)
+    public void SetGemColour(Color in_colour)
     {
 		// An empty explodeEffect array gives 0 here, which then fails the index below.
 		activeEffect = Random.Range(0, explodeEffect.Length);
@@ -42,7 +42,7 @@ public class GemExplode : MonoBehaviour
 		explodeAnimator[activeEffect].enabled = true;
 		explodeAnimator[activeEffect].Play("Debris", 0, 0.0f);
 		SetRendererSelected(true);
-		explodeEffect[activeEffect].SetColour(in_c);
+		explodeEffect[activeEffect].SetColour(in_colour);
     }
 
 	// Called when not using this effect

@@ -16,13 +16,13 @@ public class GemShimmer : MonoBehaviour
         SetActive(false);
     }
 
-	public void SetActive(bool a)
+	public void SetActive(bool active)
 	{
-        shimmer0.GetComponent<Renderer>().enabled = a;
-        shimmer1.GetComponent<Renderer>().enabled = a;
-        shimmer2.GetComponent<Renderer>().enabled = a;
+        shimmer0.GetComponent<Renderer>().enabled = active;
+        shimmer1.GetComponent<Renderer>().enabled = active;
+        shimmer2.GetComponent<Renderer>().enabled = active;
 
-        if (a)
+        if (active)
         {
             animator.enabled = true;
         }

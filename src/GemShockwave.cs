@@ -21,16 +21,16 @@ public class GemShockwave : MonoBehaviour
 	{
 	}
 
-	public void SetMode(Mode in_m)
+	public void SetMode(Mode in_mode)
 	{
 		// Repeating the current mode is a no-op, so the first call with Cross changes nothing,
 		// because the last mode starts as Cross.
-		if(m_lastMode == in_m) return;
-		m_lastMode = in_m;
+		if(m_lastMode == in_mode) return;
+		m_lastMode = in_mode;
 		bool hori = false;
 		bool vert = false;
 		
-		switch(in_m)
+		switch(in_mode)
 		{
 		    case Mode.Horizontal:
 			    hori = true;

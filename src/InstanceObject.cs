@@ -62,7 +62,7 @@ public class InstanceObject : MonoBehaviour
 		m_manager.Return(this);
 	}
 
-	public void Active(bool in_b)
+	public void Active(bool in_active)
 	{
 		// Particle objects are never deactivated here, only their emission and helper components
 		// are toggled.
@@ -70,8 +70,8 @@ public class InstanceObject : MonoBehaviour
 		{
 			foreach(ParticleSystem ps in m_particleSystems)
 			{
-				ps.enableEmission = in_b;
-				if(in_b)
+				ps.enableEmission = in_active;
+				if(in_active)
 					ps.Play();
 				else
 					ps.Stop();
@@ -79,24 +79,24 @@ public class InstanceObject : MonoBehaviour
 			
 			if(m_effectReturn != null)
 			{
-				m_effectReturn.enabled = in_b;
+				m_effectReturn.enabled = in_active;
 			}
 			
 			if(m_effectExperience != null)
 			{
-				m_effectExperience.enabled = in_b;
+				m_effectExperience.enabled = in_active;
 			}
 		}
 		else
 		{
-			// Gem explosions are always told to Disable, even when in_b is true and the object is
+			// Gem explosions are always told to Disable, even when in_active is true and the object is
 			// being activated.
 			if(GetComponent<GemExplode>() != null)
 			{
 				GetComponent<GemExplode>().Disable();
 			}
 			
-			gameObject.SetActive(in_b);
+			gameObject.SetActive(in_active);
 		}
 	}
 }

@@ -48,10 +48,10 @@ namespace Briteto
 
 		public Coroutine DisplayAllMessages()
 		{
-			return StartCoroutine(DisplayAllMessagesCorotuine());
+			return StartCoroutine(DisplayAllMessagesCoroutine());
 		}
 
-		IEnumerator DisplayAllMessagesCorotuine()
+		IEnumerator DisplayAllMessagesCoroutine()
 		{
 			var messageManager = BritetoMessageManager.Instance;
 			// messagesReady turns true only once every queued popup has finished loading its
