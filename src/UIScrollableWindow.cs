@@ -218,7 +218,7 @@ public class UIScrollableWindow : MonoBehaviour
 
 		// With no drag recorded the count is 0, and dividing a zero vector by zero gives NaN
 		// components.
-		releaseVelocity /= (float)previousVelocities.Count;
+		releaseVelocity /= previousVelocities.Count;
 
 		isCurrentlyPressed = false;
 		isPreviousMousePositionValid = false;

@@ -21,14 +21,14 @@ public class uiAchievementButton : uiButton
 		// Check map button events
 		while(m_eventManager.HasEvent(eEvent.MapDisable, GetInstanceID()))
 		{
-			EventMapDisable evt = (EventMapDisable)m_eventManager.NextEvent(eEvent.MapDisable, GetInstanceID());
+			m_eventManager.NextEvent(eEvent.MapDisable, GetInstanceID());
 			
 			Disable();
 		}
 		
 		while(m_eventManager.HasEvent(eEvent.MapEnable, GetInstanceID()))
 		{
-			EventMapEnable evt = (EventMapEnable)m_eventManager.NextEvent(eEvent.MapEnable, GetInstanceID());
+			m_eventManager.NextEvent(eEvent.MapEnable, GetInstanceID());
 			
 			// Re-enabling the map re-checks the connection instead of enabling blindly.
 			CheckConnectionState();

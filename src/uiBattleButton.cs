@@ -102,14 +102,14 @@ public class uiBattleButton : uiButton
 	{			
 		while(m_eventManager.HasEvent(eEvent.TutorialShow, GetInstanceID()))
 		{
-			EventTutorialShow evt = (EventTutorialShow)m_eventManager.NextEvent(eEvent.TutorialShow, GetInstanceID());
+			m_eventManager.NextEvent(eEvent.TutorialShow, GetInstanceID());
 			
 			this.Disable();
 		}
 		
 		while(m_eventManager.HasEvent(eEvent.TutorialHide, GetInstanceID()))
 		{
-			EventTutorialHide evt = (EventTutorialHide)m_eventManager.NextEvent(eEvent.TutorialHide, GetInstanceID());
+			m_eventManager.NextEvent(eEvent.TutorialHide, GetInstanceID());
 			
 			// Checking ShouldBeActive also refreshes stars and enablePath before Enable reads it.
 			if(ShouldBeActive())
@@ -120,7 +120,7 @@ public class uiBattleButton : uiButton
 		
 		while(m_eventManager.HasEvent(eEvent.HeroSelect, GetInstanceID()))
 		{
-			EventHeroSelect evt = (EventHeroSelect)m_eventManager.NextEvent(eEvent.HeroSelect, GetInstanceID());
+			m_eventManager.NextEvent(eEvent.HeroSelect, GetInstanceID());
 			SetupVisuals();
 			CheckPaths();
 		}
@@ -128,14 +128,14 @@ public class uiBattleButton : uiButton
 		// Check map button events
 		while(m_eventManager.HasEvent(eEvent.MapDisable, GetInstanceID()))
 		{
-			EventMapDisable evt = (EventMapDisable)m_eventManager.NextEvent(eEvent.MapDisable, GetInstanceID());
+			m_eventManager.NextEvent(eEvent.MapDisable, GetInstanceID());
 			
 			this.Disable();
 		}
 		
 		while(m_eventManager.HasEvent(eEvent.MapEnable, GetInstanceID()))
 		{
-			EventMapEnable evt = (EventMapEnable)m_eventManager.NextEvent(eEvent.MapEnable, GetInstanceID());
+			m_eventManager.NextEvent(eEvent.MapEnable, GetInstanceID());
 			
 			if(ShouldBeActive())
 			{

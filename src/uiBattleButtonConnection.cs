@@ -21,7 +21,7 @@ public class uiBattleButtonConnection : MonoBehaviour
 			lockedID = collection.GetSpriteIdByName("DotLineMap/1");
 			unlockedID = collection.GetSpriteIdByName("DotLineMap/0");
 		}
-		m_shadows = (tk2dBaseSprite)Instantiate(m_path);
+		m_shadows = Instantiate(m_path);
 		m_shadows.transform.parent = m_path.transform.parent;
 		m_shadows.color = new Color(0f,0f,0f,0.5f);
 		m_shadows.transform.rotation = m_path.transform.rotation;

@@ -106,9 +106,8 @@ public class uiBattleInspect : MonoBehaviour
                     UpdateVisuals();
                     UpdateGameModeDisplay();
                     m_content.SetActive(true);
-                    // The explicit bool cast uses Unity's check for a destroyed or missing
-                    // animator.
-                    if ((bool)m_animator)
+                    // Unity's bool check also skips a destroyed animator.
+                    if (m_animator)
                     {
                         // Playing from time 0 restarts the intro animation on every open.
                         m_animator.Play("ScreenBattleInspect", 0, 0f);
@@ -131,7 +130,7 @@ public class uiBattleInspect : MonoBehaviour
                             }
                         }
                     }
-                    if ((bool)e.m_mapNode)
+                    if (e.m_mapNode)
                     {
                         m_activeMapNode = e.m_mapNode;
                         m_mapNodeOriginalPos = m_activeMapNode.transform.position;
@@ -145,7 +144,7 @@ public class uiBattleInspect : MonoBehaviour
                     m_battleInfo = null;
                     if (m_gameModeHolder != null) m_gameModeHolder.ClearGameModes();
                     m_user.ResetAlliedHeroes();
-                    if ((bool)m_activeMapNode)
+                    if (m_activeMapNode)
                     {
                         Vector3 pos = m_activeMapNode.transform.position;
                         // Only Z is restored, so any X/Y move made while open is kept.
@@ -155,7 +154,7 @@ public class uiBattleInspect : MonoBehaviour
                     }
                     break;
                 case uiEventAction.Accepted:
-                    if ((bool)m_activeMapNode)
+                    if (m_activeMapNode)
                     {
                         Vector3 pos = m_activeMapNode.transform.position;
                         m_activeMapNode.transform.position = new Vector3(pos.x, pos.y, m_mapNodeOriginalPos.z);
@@ -437,7 +436,7 @@ public class uiBattleInspect : MonoBehaviour
 
             // Get node
             uiBattleButton node = ScreenMap.Instance.GetNode(m_battleInfo.m_id);
-            if ((bool)node)
+            if (node)
             {
                 node.m_mapNode.transform.FindChild("Effect_StarBurst").gameObject.SetActive(true);
             }

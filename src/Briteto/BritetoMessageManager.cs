@@ -109,7 +109,7 @@ namespace Briteto
 		{
 			messages.Add(msg);
 
-			GameObject instMsgPopup = (GameObject)GameObject.Instantiate(MessagePrefab);
+			GameObject instMsgPopup = GameObject.Instantiate(MessagePrefab);
 			instMsgPopup.SetActive(false);
 
 			MessagePopups.Add(instMsgPopup);

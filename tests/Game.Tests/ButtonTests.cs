@@ -58,10 +58,10 @@ public class ButtonTests : SceneTest
         button.Disable();
         Assert.True(button.GetComponent<Collider>().enabled);
 
-        m_scene.Events.AddEvent(new EventTutorialShow());
+        m_scene.Events.AddEvent(new BaseEvent(eEvent.TutorialShow));
         Host.Step();
         Assert.False(button.GetComponent<Collider>().enabled);
-        m_scene.Events.AddEvent(new EventTutorialHide());
+        m_scene.Events.AddEvent(new BaseEvent(eEvent.TutorialHide));
         Host.Step();
         Assert.True(button.GetComponent<Collider>().enabled);
 
@@ -90,7 +90,7 @@ public class ButtonTests : SceneTest
         Assert.True(Greyed(button));
 
         UM_GameServiceManager.instance.SignIn();
-        m_scene.Events.AddEvent(new EventMapEnable());
+        m_scene.Events.AddEvent(new BaseEvent(eEvent.MapEnable));
         Host.Step();
         button.Button.Click();
         Assert.Equal(1, UM_GameServiceManager.instance.achievementsUIShown);
@@ -101,7 +101,7 @@ public class ButtonTests : SceneTest
         m_scene.Events.AddEvent(new EventInspectBattle(m_scene.Battles.battles[1], uiEventAction.Closed));
         Host.Step();
         Assert.False(Greyed(button));
-        m_scene.Events.AddEvent(new EventMapDisable());
+        m_scene.Events.AddEvent(new BaseEvent(eEvent.MapDisable));
         Host.Step();
         Assert.False(button.GetComponent<Collider>().enabled);
     }

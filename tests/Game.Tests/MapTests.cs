@@ -125,7 +125,7 @@ public class MapTests : SceneTest
         uiBattleButton unlocked = Node(2), locked = Node(3);
         Collider collider = unlocked.GetComponent<Collider>();
 
-        foreach (var pair in new[] { new BaseEvent[] { new EventTutorialShow(), new EventTutorialHide() }, new BaseEvent[] { new EventMapDisable(), new EventMapEnable() } })
+        foreach (var pair in new[] { new BaseEvent[] { new BaseEvent(eEvent.TutorialShow), new BaseEvent(eEvent.TutorialHide) }, new BaseEvent[] { new BaseEvent(eEvent.MapDisable), new BaseEvent(eEvent.MapEnable) } })
         {
             m_scene.Events.AddEvent(pair[0]);
             Host.Step();

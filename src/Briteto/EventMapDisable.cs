@@ -1,7 +1,0 @@
-namespace Briteto
-{
-	public class EventMapDisable : BaseEvent
-	{
-		public EventMapDisable() : base(eEvent.MapDisable) {}
-	}
-}

@@ -1,7 +1,0 @@
-namespace Briteto
-{
-	public class EventMapEnable : BaseEvent
-	{
-		public EventMapEnable() : base(eEvent.MapEnable) {}
-	}
-}

@@ -1,7 +1,0 @@
-namespace Briteto
-{
-	public class EventTutorialHide : BaseEvent
-	{
-		public EventTutorialHide() : base(eEvent.TutorialHide) {}
-	}
-}

@@ -1,7 +1,0 @@
-namespace Briteto
-{
-	public class EventTutorialShow : BaseEvent
-	{
-		public EventTutorialShow() : base(eEvent.TutorialShow) {}
-	}
-}
