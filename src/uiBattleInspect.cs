@@ -234,7 +234,7 @@ public class uiBattleInspect : MonoBehaviour
             {
                 // Selecting a hero that is down greys out Start; otherwise it is enabled only when
                 // a gate's star need is met and the gate is unlocked.
-                if (e.m_class == UnitClass.None || e.m_class == UnitClass.None || m_user.HeroDownTime(e.m_class) > 0f)
+                if (e.m_class == UnitClass.None || m_user.HeroDownTime(e.m_class) > 0f)
                 {
                     m_start.DisableGreyOut();
                 }
@@ -318,7 +318,6 @@ public class uiBattleInspect : MonoBehaviour
             // has not been unlocked yet.
             if (m_user.m_stars < m_battleInfo.m_requiredStars ||
                 m_user.m_selectedHero == UnitClass.None ||
-                m_user.m_selectedHero == UnitClass.None ||
                 m_user.HeroDownTime(m_user.m_selectedHero) > 0f ||
                 !m_battleInfo.m_gateUnlocked)
             {
@@ -348,7 +347,6 @@ public class uiBattleInspect : MonoBehaviour
             m_objectivesParent.SetActive(true);
             m_starsParent.SetActive(false);
             if (m_user.m_selectedHero == UnitClass.None ||
-                m_user.m_selectedHero == UnitClass.None ||
                 m_user.HeroDownTime(m_user.m_selectedHero) > 0f)
             {
                 m_start.DisableGreyOut();
