@@ -58,7 +58,7 @@ public class FBFriend : MonoBehaviour
 
 		mRenderer.material.mainTexture = t;
 		// Resets the tint to opaque white so the new picture shows in its own colours.
-		mRenderer.material.color = new Color(1f, 1f, 1f, 1f);
+		mRenderer.material.color = Color.white;
 
 		tk2dTextMesh nameText = transform.GetChild(0).GetChild(0).gameObject.GetComponent<tk2dTextMesh>();
 		nameText.text = fbName;

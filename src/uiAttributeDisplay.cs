@@ -32,7 +32,7 @@ public class uiAttributeDisplay : MonoBehaviour
 		case Fragment.Attribute.Range:
 		case Fragment.Attribute.Health:
 		case Fragment.Attribute.AttackSpeed:
-			c = new Color(1f,1f,1f,1f);
+			c = Color.white;
 			break;
 		case Fragment.Attribute.Transform:
 		case Fragment.Attribute.Rage:
@@ -42,7 +42,7 @@ public class uiAttributeDisplay : MonoBehaviour
 		case Fragment.Attribute.Burn:
 		case Fragment.Attribute.Zap:
 		case Fragment.Attribute.Freeze:
-			c = new Color(1f,1f,1f,1f);
+			c = Color.white;
 			break;
 		case Fragment.Attribute.Regenerate:
 			c = new Color(0.9f,1f,0.9f,1f);

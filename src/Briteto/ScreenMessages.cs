@@ -138,8 +138,8 @@ namespace Briteto
 			msgPopup.SetActive(true);
 
 			RectTransform rect = msgPopup.GetComponent<RectTransform>();
-			TransitionManager.StartTransition( (anchor) => rect.anchorMin = (Vector2)anchor, new object[]{ new Vector2( -0.5f, 0.5f), new Vector2( 0.5f, 0.5f) }, 0.25f, TransitionManager.TransitionSmooth, 1, 0f, null);
-			TransitionManager.StartTransition( (anchor) => rect.anchorMax = (Vector2)anchor, new object[]{ new Vector2( -0.5f, 0.5f), new Vector2( 0.5f, 0.5f) }, 0.25f, TransitionManager.TransitionSmooth, 1, 0f, null);
+			TransitionManager.StartTransition( (anchor) => rect.anchorMin = (Vector2)anchor, new object[]{ new Vector2( -0.5f, 0.5f), new Vector2( 0.5f, 0.5f) }, duration, TransitionManager.TransitionSmooth, 1, 0f, null);
+			TransitionManager.StartTransition( (anchor) => rect.anchorMax = (Vector2)anchor, new object[]{ new Vector2( -0.5f, 0.5f), new Vector2( 0.5f, 0.5f) }, duration, TransitionManager.TransitionSmooth, 1, 0f, null);
 
 			var popup = msgPopup.GetComponent<BritetoMessagePopup>();
 			// Clearing first keeps listeners from stacking, which would advance several popups per
