@@ -7,10 +7,7 @@ public class LocaliseText : MonoBehaviour
 	public DropShadowText m_dropShadowText;
 	
 	// Use this for initialization
-	void Start 
-	(
-
-	)
+	void Start ()
 	{
 		SetupText();
 	}

@@ -14,12 +14,9 @@ namespace Briteto
         #region Delegates and enumerators
         public enum SupersonicStatus
         {
-            Uninitialized,
-            // 0
-            Success,
-            // 1
+            Uninitialized, // 0
+            Success, // 1
             Failed // 2
-
         }
         public enum AdResult
         {
